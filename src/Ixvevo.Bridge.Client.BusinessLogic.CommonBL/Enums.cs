@@ -1,0 +1,13 @@
+using TempConsts = Ixvevo.Bridge.Client.BusinessLogic.CommonBL.TempConsts;
+
+namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
+{
+    class Enums
+    {
+        internal void doSomething()
+        {
+            var p = new DerivedDiagnosticPackage();
+            var s = p.Name;
+        }
+    }
+}

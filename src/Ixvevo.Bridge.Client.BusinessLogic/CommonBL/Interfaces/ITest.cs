@@ -1,0 +1,7 @@
+namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Interfaces
+{
+    public interface ITest : ICDXTask
+    {
+        string GetReturnCode();
+    }
+}

@@ -1,0 +1,9 @@
+using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities;
+using static Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
+namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Interfaces
+{
+    public interface IReturnCodeMapper
+    {
+        ReturnCode MapReturnCode();
+    }
+}
