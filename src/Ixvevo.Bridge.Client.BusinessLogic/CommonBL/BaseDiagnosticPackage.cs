@@ -2,7 +2,6 @@ using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Interfaces;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.MgrTransWrapper;
 using HP.Vision.HW.Devices;
 using HP.Vision.Models.CDX;
 using HP.Vision.Utils.Logging;

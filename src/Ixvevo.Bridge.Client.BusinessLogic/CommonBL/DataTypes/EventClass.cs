@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Text;
-using static Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
+using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
 
 
 namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes

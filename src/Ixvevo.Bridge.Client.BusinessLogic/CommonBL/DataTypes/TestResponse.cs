@@ -18,6 +18,15 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         DiagnosticNotRun
     }
 
+    public enum UnifiedResultCodes
+    {
+        PassedWithoutMessage = 0,
+        FailedWithAuthenticFailure = 1,
+        CheckContinueOrTerminate = 2,
+        CheckAbortedByUser = 4,
+        CheckSkipped = 5
+    }
+
     internal enum SolutionResultCode
     {
         Undefined = -1,

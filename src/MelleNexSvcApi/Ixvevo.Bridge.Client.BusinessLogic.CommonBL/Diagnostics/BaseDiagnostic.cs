@@ -7,17 +7,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using HP.Vision.Models.CDX;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.TaskManager;
 using System.IO;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
 using System.Xml;
 using System.Net.NetworkInformation;
-using HP.Vision.Utils.NetWorkHelpers;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Executors;
-using HP.CDX.Tasks.DependencyEngine.Manager;
-using HP.Vision.Utils.Http;
 using System.Net.Http;
-using HP.CDX.Tasks;
 using HP.CDX.Utils.MgrTran;
 
 namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics

@@ -41,5 +41,13 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         public const string HP_SMBIOS_FAMILY_PANGU = "S04";
         public const string HP_SMBIOS_FAMILY_CONSUMER_CHROMEBOOK = "103C_5335M6";
         public const string HP_SMBIOS_FAMILY_MOBILE_RPOS = "103C_5336US";
+
+        public class CommonDiagnostics
+        {
+            public enum StatusId
+            {
+                UNDEFINED = -1
+            }
+        }
     }
 }

@@ -1,5 +1,5 @@
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities;
-using static Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
+using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes;
 namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Interfaces
 {
     public interface IReturnCodeMapper

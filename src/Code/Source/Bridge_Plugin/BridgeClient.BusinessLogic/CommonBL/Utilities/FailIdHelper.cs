@@ -1,5 +1,4 @@
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes;
-using Ixvevo.Vision.Utils.Logging;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -149,7 +148,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         /// </summary>
         /// <param name="softwareFailId"></param>
         /// <returns></returns>
-        static private string FormatSoftwareFailId(in string softwareFailId)
+        static internal string FormatSoftwareFailId(in string softwareFailId)
         {
             int count = 0;
             string formattedSwFailId = "";
