@@ -6,6 +6,10 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
 {
     public class CIBaseItem
     {
+        public CIBaseItem()
+        {
+            MakeNew();
+        }
         protected LoggerEventSvc logEventSndr;
         protected LogItem ResultItem;
         private ILogger logOut;

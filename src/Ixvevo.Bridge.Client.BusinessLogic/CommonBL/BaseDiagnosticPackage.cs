@@ -337,7 +337,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                 }
 
             }
-            return devList;
+            return DevList;
 
         }
 
@@ -544,7 +544,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         {
             CDXCmnData.GetInstance().LogOut.Dbg3(0, "Entering RunSolution", 0);
             BaseDiagnosticResult solutionResult = null;
-            var result = solution.RunSolutionAsync().Result;
+            solutionResult = solution.RunSolutionAsync().Result;
             var overallResult = GetOverallResult(solutionResult);
             var resultsManager = new ResultManager(solutionResult);
             CDXCmnData.GetInstance().LogOut.Dbg2(44120, "Prepping write to event log from RunSolution", 0);

@@ -209,7 +209,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
             FailCode3 = Lib[Convert.ToInt16(FailCode3, 2)].ToString().ToUpper();
 
             string FailCode4 = encodedFailcode.Substring(8, 12);
-            FailCode4 = Convert.ToString(Convert.ToInt16(FailCode4,2),16).ToUpper();
+            FailCode4 = Convert.ToString(Convert.ToInt16(FailCode4,2),16).ToUpper().PadLeft(3, '0');
 
             return FailCode1 + FailCode2 + FailCode3 + FailCode4;
         }
