@@ -1,12 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Threading.Tasks;
-using HP.Vision.HW.Devices;
-using HP.Vision.Models.CDX;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Interfaces;
-using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities;
 using Xunit;
 
 // The stand-ins read their data files from process-wide settings: one test at a time.
@@ -47,57 +40,6 @@ namespace CommonBL.Tests
             string events = Path.Combine(Folder, Guid.NewGuid() + ".log");
             Environment.SetEnvironmentVariable("CDX_FUSION_EVENTS", events);
             return events;
-        }
-    }
-}
-
-namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics
-{
-    /// <summary>
-    /// Sends its task for one device to Fusion, as a module's task does.
-    /// </summary>
-    public class CameraConnectivityTask : BaseTask
-    {
-        private readonly IDeviceItem device;
-
-        public CameraConnectivityTask(IDeviceItem device, string name = "CameraConnectivityTest")
-        {
-            this.device = device;
-            Name = name;
-        }
-
-        public CDXDataContract Reply { get; private set; }
-
-        public override TaskResponse Execute()
-        {
-            var request = new CDXDataContract();
-            request.CoreData.TaskName = Name;
-            request.CoreData.DeviceInfo = new DeviceInfo { DeviceID = device.DeviceID, DUID = device.DUID };
-            Reply = ExecuteFusionCall(request);
-            return GetTaskResponse(Reply);
-        }
-
-        public override string Name { get; set; }
-        public override string Description { get; set; } = "Checks that the camera answers.";
-        public override DateTime StartTime { get; set; }
-        public override DateTime EndTime { get; set; }
-    }
-
-    /// <summary>
-    /// A module's diagnostic: the result of Fusion's reply for each device.
-    /// </summary>
-    public class CameraConnectivityTestDiagnostic : BaseDiagnostic
-    {
-        public override string Name => "Camera Connectivity Test";
-        public override string Description => "Checks that each camera answers.";
-
-        public override Task<BaseDiagnosticResult> RunDiagnosticAsync(IDeviceItem device)
-        {
-            var task = new CameraConnectivityTask(device);
-            task.Execute();
-            var reply = new BaseDiagnosticResult(task.Reply);
-            return Task.FromResult(new BaseDiagnosticResult(
-                new Dictionary<TaskResponse, List<ISolution>> { { reply.DiagnosticResponse, new List<ISolution>() } }, device));
         }
     }
 }

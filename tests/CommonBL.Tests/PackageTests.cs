@@ -58,7 +58,7 @@ namespace CommonBL.Tests
         {
             CDXCmnData.GetInstance().SkipFusionVersionCheck = true;
             var package = new BaseDiagnosticPackage { Module = DiagnosticModule.Camera };
-            var request = new CoreData { TaskName = "CameraConnectivityTestDiagnostic, CommonBL.Tests" };
+            var request = new CoreData { TaskName = "CameraConnectivityTestDiagnostic, Example" };
 
             List<CoreData> replies = package.RunDiagnostics(new List<CoreData> { request, request });
 
