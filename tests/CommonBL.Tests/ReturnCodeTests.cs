@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL;
 using Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities;
@@ -52,6 +53,52 @@ namespace CommonBL.Tests
             finally
             {
                 File.Delete("Camera_Return_Codes.xml");
+            }
+        }
+
+        [Fact]
+        public void GetReturnCodeforTest_OfAFailingCpuStressTask_IsAProcessorError()
+        {
+            File.WriteAllText("CPU_Return_Codes.xml", @"<Return_Codes><ReturnCodes>
+  <ReturnCode Code=""000000"" WinDiagsCode="""" Description=""The processor passed."" Reason="""" Action="""" Severity=""2"" />
+  <ReturnCode Code=""004001"" WinDiagsCode="""" Description=""The processor failed."" Reason="""" Action="""" Severity=""8"" />
+</ReturnCodes></Return_Codes>");
+            try
+            {
+                Assert.Equal("208000000", new ReturnCodeMapper("995711", DiagnosticModule.CPU).GetReturnCodeforTest("CpuStressTaskDiagnostic").Code);
+                ReturnCode code = new ReturnCodeMapper("995700", DiagnosticModule.CPU).GetReturnCodeforTest("CpuStressTaskDiagnostic");
+
+                Assert.Equal("808004001", code.Code);
+                Assert.Equal("The processor failed.", code.ErrorDescription);
+            }
+            finally
+            {
+                File.Delete("CPU_Return_Codes.xml");
+            }
+        }
+
+        [Fact]
+        public void GetReturnCode_OfAnExternalCodeInNoList_GivesNoReturnCodeFound()
+        {
+            File.WriteAllText("Camera_Return_Codes.xml", @"<Return_Codes><ReturnCodes>
+  <ReturnCode Code=""005002"" WinDiagsCode="""" Description=""The camera is busy."" Reason="""" Action="""" Severity=""7"" />
+</ReturnCodes></Return_Codes>");
+            File.WriteAllText("Camera_Internal_Return_Codes.xml", @"<Return_Codes><ReturnCodes>
+  <ReturnCode Code=""995700"" WinDiagsCode="""" Description=""The camera failed."" Reason="""" Action="""" Severity=""8"" />
+</ReturnCodes></Return_Codes>");
+            try
+            {
+                var map = new Dictionary<string, string> { { "995700", "005009" } };
+
+                ReturnCode code = new ReturnCodeMapper(map, DiagnosticModule.Camera).GetReturnCode("995700");
+
+                Assert.Equal("708000004", code.Code);
+                Assert.Equal("No return code was found for the test.", code.ErrorDescription);
+            }
+            finally
+            {
+                File.Delete("Camera_Return_Codes.xml");
+                File.Delete("Camera_Internal_Return_Codes.xml");
             }
         }
 

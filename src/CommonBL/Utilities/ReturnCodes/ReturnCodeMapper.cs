@@ -96,7 +96,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
                 retValue.Code = BuildBusinessLogicCode(retValue.Code, (ReturnCodeSeverity)Convert.ToInt16(CDXReturnCode.Severity));
             }
 
-            if (retValue == null || retValue.Code == "-1")
+            if (retValue == null || retValue.Code.Length == 0 || retValue.Code == "-1")
             {
                 retValue = m_genericList.GetReturnForCode("000004");
                 retValue.Code = BuildBusinessLogicCode(retValue.Code, ReturnCodeSeverity.Warning);
@@ -250,8 +250,8 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
             }
             else
             {
-                retValue = m_componentList.GetReturnForCode("000000");
-                retValue.Code = BuildBusinessLogicCode(retValue.Code, ReturnCodeSeverity.Pass);
+                retValue = m_componentList.GetReturnForCode("004001");
+                retValue.Code = BuildBusinessLogicCode(retValue.Code, ReturnCodeSeverity.Error);
             }
 
             return retValue;
