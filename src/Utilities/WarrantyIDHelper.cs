@@ -197,7 +197,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       WarrantyIDChars[20] = '-';
       WarrantyIDChars[27] = '\0';
 
-      pWarrantyIDString = new String(WarrantyIDChars);
+      pWarrantyIDString = new String(WarrantyIDChars, 0, 27);
 
       return SUCCESS;
     }
@@ -218,6 +218,11 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       sTD.Day = 0;
       sTD.Month = 0;
       sTD.Year = 0;
+
+      if (pWarrantyIDString == null || pWarrantyIDString.Length < 27)
+      {
+        return ERROR_BAD_WID;
+      }
 
       // Collect Bit5 Characters
       for (Remainder = 0; Remainder < 27; Remainder++)

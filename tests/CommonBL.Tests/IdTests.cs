@@ -32,6 +32,7 @@ namespace CommonBL.Tests
             var decoded = JsonConvert.DeserializeObject<DecodedInformation>(await new FailIdHelper(failId).DecodeSoftwareFailIdAsync(failId));
 
             Assert.Matches("^([0-9A-HJ-NP-X]{6}-){4}[0-9A-HJ-NP-X]{3}530$", failId);
+            Assert.Equal(failId, FailIdHelper.GenerateSoftwareFailId("5CD4321XYZ", "01z005", TestDate, new DateTime(2024, 3, 15)));
             Assert.Equal("5CD4321XYZ", decoded.SerialNumber);
             Assert.Equal("01Z005", decoded.Failcode);
             Assert.Equal(TestDate, decoded.TestDate);
@@ -74,7 +75,7 @@ namespace CommonBL.Tests
         [Fact]
         public void WarrantyId_DecodesBackToItsParts()
         {
-            string warrantyId = WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2024, 3, 15, 2026, 12, 10, 13)).Trim('\0');
+            string warrantyId = WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2024, 3, 15, 2026, 12, 10, 13));
 
             WarrantyIDDecodedInformation decoded = WarrantyIDHelper.DecodeWarrantyID(warrantyId);
 
@@ -87,14 +88,16 @@ namespace CommonBL.Tests
         }
 
         [Fact]
-        public void WarrantyId_WithABadChecksum_DecodesToZeros()
+        public void WarrantyId_WithABadChecksumOrTooShort_DecodesToZeros()
         {
-            string warrantyId = WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2024, 3, 15, 2026, 12, 10, 13)).Trim('\0');
+            string warrantyId = WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2024, 3, 15, 2026, 12, 10, 13));
             string changed = warrantyId.Substring(0, 24) + (warrantyId[24] == '0' ? '1' : '0') + warrantyId.Substring(25);
 
             WarrantyIDDecodedInformation decoded = WarrantyIDHelper.DecodeWarrantyID(changed);
 
             Assert.Equal(new WarrantyIDDecodedInformation("", 0, 0, 0, 0, 0, 0, 0, 0), decoded);
+            Assert.Equal(decoded, WarrantyIDHelper.DecodeWarrantyID(warrantyId.Substring(0, 20)));
+            Assert.Equal(decoded, WarrantyIDHelper.DecodeWarrantyID(null));
         }
 
         [Fact]

@@ -291,7 +291,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
 
                 encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(0, 1)));
                 encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(1, 1)));
-                encodedFailCode.Add(Lib.IndexOf(lowRanks.Substring(2, 1)));
+                encodedFailCode.Add(Lib.IndexOf(lowRanks.Substring(2, 1).ToUpper()));
                 encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(3, 3),16));
             }
 
