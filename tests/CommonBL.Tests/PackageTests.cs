@@ -142,6 +142,16 @@ namespace CommonBL.Tests
             Assert.True(response.EndTime >= response.StartTime && response.StartTime > DateTime.MinValue);
         }
 
+        [Fact]
+        public void BaseDiagnosticResult_WithAnEventClassAndNoTaskResponses_IsBuiltWithAnEmptyList()
+        {
+            TaskResponse response = Response(0);
+            var eventClass = new EventClass(response);
+
+            Assert.Empty(new BaseDiagnosticResult(new DeviceItem(), response, eventClass).TaskResponses);
+            Assert.Empty(new BaseDiagnosticResult(new Dictionary<TaskResponse, List<ISolution>>(), new DeviceItem(), eventClass).TaskResponses);
+        }
+
         [Theory]
         [InlineData(208000000, "", 0)]
         [InlineData(708000005, "", 1)]

@@ -77,7 +77,10 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes
             CopyTaskResponsesData(taskResponses);
 
             internalDevice = new DeviceItem(device);
-            DiagnosticResponse = taskResponses.Keys.Last();
+            if (taskResponses != null && taskResponses.Keys != null && taskResponses.Keys.Count > 0)
+            {
+                DiagnosticResponse = taskResponses.Keys.Last();
+            }
             this.EventClass = new EventClass(eventClass);
         }
 
@@ -109,6 +112,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes
         {
             CDXCmnData.GetInstance().LogOut.Dbg3((uint)LogTypes.Enumerations.LogTypes.LOGALWAYS, "Entering BaseDiagnosticResult(device, diagnosticResponse, eventClass)");
 
+            MakeNew();
             internalDevice = new DeviceItem(device);
             DiagnosticResponse = diagnosticResponse;
             this.EventClass = new EventClass(eventClass);
