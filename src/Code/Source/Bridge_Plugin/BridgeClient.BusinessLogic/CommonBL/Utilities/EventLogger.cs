@@ -18,7 +18,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         UInt16 lpUserSid,
         UInt16 wNumString,
         UInt32 dwDataSize,
-        string lpString,
+        string[] lpString,
         string lvRawData);
 
         // Registers the target source of the event reporter
@@ -57,7 +57,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
                 0,                                      //no user security identifier
                 1,                                      //number of strings to be merged
                 0,                                      //length of data to be logged in binary format
-                message,                                //string to be logged
+                new[] { message },                      //strings to be logged
                 string.Empty);                          //pointer to data that needs to be logged
         }
 
