@@ -39,35 +39,35 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       sWarrantyIDBinary.SN = new byte[SERIAL_NUMBER_SIZE];
       sWarrantyIDBinary.Bit5Array = new byte[WARRANTY_ID_SIZE];
 
-      WarrantyIDDecodedInformation warwarrantyIDData = new WarrantyIDDecodedInformation("", 0, 0, 0, 0, 0, 0, 0, 0);
+      WarrantyIDDecodedInformation warrantyIDData = new WarrantyIDDecodedInformation("", 0, 0, 0, 0, 0, 0, 0, 0);
 
       if (ParseWarrantyID(warrantyIDString, ref sWarrantyIDData, ref sWarrantyIDBinary) != SUCCESS)
       {
-        warwarrantyIDData.SerialNumberString = "";
-        warwarrantyIDData.FailureCode = 0;
-        warwarrantyIDData.WSDYear = 0;
-        warwarrantyIDData.WSDMonth = 0;
-        warwarrantyIDData.WSDDay = 0;
-        warwarrantyIDData.TDYear = 0;
-        warwarrantyIDData.TDMonth = 0;
-        warwarrantyIDData.TDDay = 0;
-        warwarrantyIDData.Ver = 0;
-        warwarrantyIDData.Checksum = 0;
+        warrantyIDData.SerialNumberString = "";
+        warrantyIDData.FailureCode = 0;
+        warrantyIDData.WSDYear = 0;
+        warrantyIDData.WSDMonth = 0;
+        warrantyIDData.WSDDay = 0;
+        warrantyIDData.TDYear = 0;
+        warrantyIDData.TDMonth = 0;
+        warrantyIDData.TDDay = 0;
+        warrantyIDData.Ver = 0;
+        warrantyIDData.Checksum = 0;
       }
       else
       {
-        warwarrantyIDData.SerialNumberString = sWarrantyIDData.SerialNumber;
-        warwarrantyIDData.FailureCode = sWarrantyIDData.FailureCode;
-        warwarrantyIDData.WSDYear = sWarrantyIDData.WarrantyStartDate.Year;
-        warwarrantyIDData.WSDMonth = sWarrantyIDData.WarrantyStartDate.Month;
-        warwarrantyIDData.WSDDay = sWarrantyIDData.WarrantyStartDate.Day;
-        warwarrantyIDData.TDYear = sWarrantyIDData.TestDate.Year;
-        warwarrantyIDData.TDMonth = sWarrantyIDData.TestDate.Month;
-        warwarrantyIDData.TDDay = sWarrantyIDData.TestDate.Day;
-        warwarrantyIDData.Ver = sWarrantyIDData.Version;
-        warwarrantyIDData.Checksum = sWarrantyIDData.CheckSum;
+        warrantyIDData.SerialNumberString = sWarrantyIDData.SerialNumber;
+        warrantyIDData.FailureCode = sWarrantyIDData.FailureCode;
+        warrantyIDData.WSDYear = sWarrantyIDData.WarrantyStartDate.Year;
+        warrantyIDData.WSDMonth = sWarrantyIDData.WarrantyStartDate.Month;
+        warrantyIDData.WSDDay = sWarrantyIDData.WarrantyStartDate.Day;
+        warrantyIDData.TDYear = sWarrantyIDData.TestDate.Year;
+        warrantyIDData.TDMonth = sWarrantyIDData.TestDate.Month;
+        warrantyIDData.TDDay = sWarrantyIDData.TestDate.Day;
+        warrantyIDData.Ver = sWarrantyIDData.Version;
+        warrantyIDData.Checksum = sWarrantyIDData.CheckSum;
       }
-      return warwarrantyIDData;
+      return warrantyIDData;
     } // End DecodeWarrantyID
 
     private static int CalculateWarrantyID(ref DateStruct pWSD, byte Ver, ref DateStruct pTD, int FailureCode, ref String pSerialNumberString, ref String pWarrantyIDString, ref byte pCheckSum)
@@ -90,11 +90,11 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       {
         if (pSerialNumberString[i] >= '0' && pSerialNumberString[i] <= '9')
         {
-          sWarrantyIDBinary.SN[i] = SN_RANDOM_MAP_TABLE[(int)pSerialNumberString[i] - 48];
+          sWarrantyIDBinary.SN[i] = SN_RANDOM_MAP_TABLE[pSerialNumberString[i] - 48];
         }
         else if (pSerialNumberString[i] >= 'A' && pSerialNumberString[i] <= 'Z')
         {
-          sWarrantyIDBinary.SN[i] = SN_RANDOM_MAP_TABLE[pSerialNumberString[i] - 65 + WarrantyIDHelper.SERIAL_NUMBER_SIZE];
+          sWarrantyIDBinary.SN[i] = SN_RANDOM_MAP_TABLE[pSerialNumberString[i] - 65 + 10];
         }
         else
         {
@@ -166,8 +166,8 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       sWarrantyIDBinary.CK = CalculateCheckSum(ref sWarrantyIDBinary);
       pCheckSum = sWarrantyIDBinary.CK;
 
-      sWarrantyIDBinary.VERHI = (byte)(Ver / WarrantyIDHelper.SERIAL_NUMBER_SIZE);
-      sWarrantyIDBinary.VERLO = (byte)(Ver % WarrantyIDHelper.SERIAL_NUMBER_SIZE);
+      sWarrantyIDBinary.VERHI = (byte)(Ver / 10);
+      sWarrantyIDBinary.VERLO = (byte)(Ver % 10);
 
       CDXCmnData.GetInstance().LogOut.Normal(4, "Map Warranty ID to Character in 5 bits group...");
       // Map Warranty ID to Character in 5 bits group
@@ -305,13 +305,13 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
                 {
                   if (pWarrantyIDBinary.SN[Index] == SN_RANDOM_MAP_TABLE[Year])
                   {
-                    if (Year < WarrantyIDHelper.SERIAL_NUMBER_SIZE)
+                    if (Year < 10)
                     {
                       snStr[Index] = (char)(Year + 48);
                     }
                     else
                     {
-                      snStr[Index] = (char)(Year - WarrantyIDHelper.SERIAL_NUMBER_SIZE + 65);
+                      snStr[Index] = (char)(Year - 10 + 65);
                     }
                     break;
                   }
@@ -328,7 +328,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
               if (rtnVal == SUCCESS)
               {
                 pWarrantyIDData.SerialNumber = new String(snStr);
-                pWarrantyIDData.Version = (ushort)((pWarrantyIDString[25] - 48) * WarrantyIDHelper.SERIAL_NUMBER_SIZE + (pWarrantyIDString[26] - 48));
+                pWarrantyIDData.Version = (ushort)((pWarrantyIDString[25] - 48) * 10 + (pWarrantyIDString[26] - 48));
 
                 switch (pWarrantyIDData.Version)
                 {
@@ -365,7 +365,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       pWarrantyIDBinary.Bit5Array[16] = (byte)(((pWarrantyIDBinary.SN[3] & 0x0F) << 1) + ((pWarrantyIDBinary.SN[4] >> 5) & 0x01));
       pWarrantyIDBinary.Bit5Array[15] = (byte)(((pWarrantyIDBinary.SN[2] & 0x07) << 2) + ((pWarrantyIDBinary.SN[3] >> 4) & 0x03));
       pWarrantyIDBinary.Bit5Array[14] = (byte)(((pWarrantyIDBinary.SN[1] & 0x03) << 3) + ((pWarrantyIDBinary.SN[2] >> 3) & 0x07));
-      pWarrantyIDBinary.Bit5Array[WINDOWS_WARRANTY_ID_VERSION] = (byte)(((pWarrantyIDBinary.SN[0] & 0x01) << 4) + ((pWarrantyIDBinary.SN[1] >> 2) & 0x0F));
+      pWarrantyIDBinary.Bit5Array[13] = (byte)(((pWarrantyIDBinary.SN[0] & 0x01) << 4) + ((pWarrantyIDBinary.SN[1] >> 2) & 0x0F));
 
       pWarrantyIDBinary.Bit5Array[12] = (byte)((pWarrantyIDBinary.SN[0] >> 1) & 0x1F);
 
@@ -390,13 +390,13 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
     {
       // Warranty ID
       pWarrantyIDBinary.CK = (byte)(((pWarrantyIDBinary.Bit5Array[20] & 0x07) << 5) + pWarrantyIDBinary.Bit5Array[21]);
-      pWarrantyIDBinary.FC = (ushort)((pWarrantyIDBinary.Bit5Array[18] << 7) + (pWarrantyIDBinary.Bit5Array[19] << 2) + ((pWarrantyIDBinary.Bit5Array[20] & WarrantyIDHelper.WARRANTY_ID_SIZE) >> 3));
+      pWarrantyIDBinary.FC = (ushort)((pWarrantyIDBinary.Bit5Array[18] << 7) + (pWarrantyIDBinary.Bit5Array[19] << 2) + ((pWarrantyIDBinary.Bit5Array[20] & 0x18) >> 3));
 
       pWarrantyIDBinary.SN[4] = (byte)(((pWarrantyIDBinary.Bit5Array[16] & 0x01) << 5) + pWarrantyIDBinary.Bit5Array[17]);
       pWarrantyIDBinary.SN[3] = (byte)(((pWarrantyIDBinary.Bit5Array[15] & 0x03) << 4) + ((pWarrantyIDBinary.Bit5Array[16] & 0x1E) >> 1));
       pWarrantyIDBinary.SN[2] = (byte)(((pWarrantyIDBinary.Bit5Array[14] & 0x07) << 3) + ((pWarrantyIDBinary.Bit5Array[15] & 0x1C) >> 2));
-      pWarrantyIDBinary.SN[1] = (byte)(((pWarrantyIDBinary.Bit5Array[WINDOWS_WARRANTY_ID_VERSION] & 0x0F) << 2) + ((pWarrantyIDBinary.Bit5Array[14] & WarrantyIDHelper.WARRANTY_ID_SIZE) >> 3));
-      pWarrantyIDBinary.SN[0] = (byte)(((pWarrantyIDBinary.Bit5Array[12] & 0x1F) << 1) + ((pWarrantyIDBinary.Bit5Array[WINDOWS_WARRANTY_ID_VERSION] & 0x10) >> 4));
+      pWarrantyIDBinary.SN[1] = (byte)(((pWarrantyIDBinary.Bit5Array[13] & 0x0F) << 2) + ((pWarrantyIDBinary.Bit5Array[14] & 0x18) >> 3));
+      pWarrantyIDBinary.SN[0] = (byte)(((pWarrantyIDBinary.Bit5Array[12] & 0x1F) << 1) + ((pWarrantyIDBinary.Bit5Array[13] & 0x10) >> 4));
 
       pWarrantyIDBinary.TD = (ushort)((pWarrantyIDBinary.Bit5Array[9] << 10) + (pWarrantyIDBinary.Bit5Array[10] << 5) + pWarrantyIDBinary.Bit5Array[11]);
 
@@ -406,14 +406,14 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       pWarrantyIDBinary.SN[9] = (byte)(((pWarrantyIDBinary.Bit5Array[4] & 0x01) << 5) + pWarrantyIDBinary.Bit5Array[5]);
       pWarrantyIDBinary.SN[8] = (byte)(((pWarrantyIDBinary.Bit5Array[3] & 0x03) << 4) + ((pWarrantyIDBinary.Bit5Array[4] & 0x1E) >> 1));
       pWarrantyIDBinary.SN[7] = (byte)(((pWarrantyIDBinary.Bit5Array[2] & 0x07) << 3) + ((pWarrantyIDBinary.Bit5Array[3] & 0x1C) >> 2));
-      pWarrantyIDBinary.SN[6] = (byte)(((pWarrantyIDBinary.Bit5Array[1] & 0x0F) << 2) + ((pWarrantyIDBinary.Bit5Array[2] & WarrantyIDHelper.WARRANTY_ID_SIZE) >> 3));
+      pWarrantyIDBinary.SN[6] = (byte)(((pWarrantyIDBinary.Bit5Array[1] & 0x0F) << 2) + ((pWarrantyIDBinary.Bit5Array[2] & 0x18) >> 3));
       pWarrantyIDBinary.SN[5] = (byte)(((pWarrantyIDBinary.Bit5Array[0] & 0x1F) << 1) + ((pWarrantyIDBinary.Bit5Array[1] & 0x10) >> 4));
 
     }
 
     private static byte CalculateCheckSum(ref WarrantyIDBinary pWarrantyIDBinary)
     {
-      byte[] Element = new byte[LATEST_WARRANTY_ID_VERSION * WarrantyIDHelper.WARRANTY_ID_DASH_SIZE + 10];
+      byte[] Element = new byte[13];
       byte CheckSum = 0x66;
       byte i;
 
@@ -431,7 +431,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       Element[1] = (byte)(((pWarrantyIDBinary.SN[4] & 0x03) << 6) + ((pWarrantyIDBinary.FC >> 6) & 0x3F));
       Element[0] = (byte)((pWarrantyIDBinary.FC << 2) & 0xFF);
 
-      for (i = 0; i < LATEST_WARRANTY_ID_VERSION * WarrantyIDHelper.WARRANTY_ID_DASH_SIZE + 10; i++)
+      for (i = 0; i < Element.Length; i++)
       {
         CheckSum ^= Element[i];
       }
