@@ -60,15 +60,13 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         private void PopulateEncoder()
         {
             this.m_characterSet = "0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-            int[] binaryString = {1, 18, 48, 47, 19, 42, 51, 12, 33, 56, 
+            int[] randomNumbers = {1, 18, 48, 47, 19, 42, 51, 12, 33, 56, 
                                  39, 30, 62, 63, 60, 0, 4, 8, 16, 15, 
                                  21, 3, 61, 52, 7, 57, 49, 58, 45, 41, 
                                  55, 35, 59, 31, 2, 32};
-            int i = 0;
-            foreach (int number in binaryString)
+            foreach (int number in randomNumbers)
             {
                 this.m_randnums.Add(number);
-                i++;
             }
 
             for (int j = 0; j < this.m_characterSet.Length; j++)
@@ -287,12 +285,11 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
             else
             {
                 string Lib = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-                string lowRanks = failCode;
 
-                encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(0, 1)));
-                encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(1, 1)));
-                encodedFailCode.Add(Lib.IndexOf(lowRanks.Substring(2, 1).ToUpper()));
-                encodedFailCode.Add(Convert.ToInt32(lowRanks.Substring(3, 3),16));
+                encodedFailCode.Add(Convert.ToInt32(failCode.Substring(0, 1)));
+                encodedFailCode.Add(Convert.ToInt32(failCode.Substring(1, 1)));
+                encodedFailCode.Add(Lib.IndexOf(failCode.Substring(2, 1).ToUpper()));
+                encodedFailCode.Add(Convert.ToInt32(failCode.Substring(3, 3),16));
             }
 
             return result;

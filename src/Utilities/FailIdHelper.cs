@@ -72,16 +72,14 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         }
 
         /// <summary>
-        /// STEP 2 - Devices // STEP 3 - FSF Generation.
+        /// Generates a software fail ID for each task response of the result.
         /// </summary>
         public List<string> GenerateSoftwareFailIds(BaseDiagnosticResult result)
         {
             List<string> lstFSF = new List<string>();
             foreach (var thisTaskRsp in result.TaskResponses.Keys)
             {
-                {
-                    lstFSF.Add(FailIdHelper.GenerateSoftwareFailId(thisTaskRsp));
-                }
+                lstFSF.Add(FailIdHelper.GenerateSoftwareFailId(thisTaskRsp));
             }
             return lstFSF;
         }
@@ -128,14 +126,14 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
             string bitEncodedSwFaild = "";
             string softwareFailId = "";
             ChecksumGenerator cs = new ChecksumGenerator();
-            BinaryEncoder b = new BinaryEncoder(serialNumber, failCode, testDate, warrantyStartDate);
+            BinaryEncoder binaryEncoder = new BinaryEncoder(serialNumber, failCode, testDate, warrantyStartDate);
             CharacterEncoder charEncoder = new CharacterEncoder();
-            bitEncodedSwFaild = b.BuildEncodedBinaryString();
+            bitEncodedSwFaild = binaryEncoder.BuildEncodedBinaryString();
             if (bitEncodedSwFaild != String.Empty)
             {
                 string csumStr = cs.CalculateCheckSum(bitEncodedSwFaild);
-                string decoded = bitEncodedSwFaild + csumStr;
-                softwareFailId = charEncoder.Encode(decoded);
+                string bitsWithChecksum = bitEncodedSwFaild + csumStr;
+                softwareFailId = charEncoder.Encode(bitsWithChecksum);
                 softwareFailId += diagSource;
                 softwareFailId = FormatSoftwareFailId(softwareFailId);
             }
