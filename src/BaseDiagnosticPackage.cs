@@ -48,7 +48,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
             Module = DiagnosticModule.Undefined;
             if (UwpDectionHelper.IsRunningAsUwp())
             {
-                CDXCmnData.GetInstance().LogOut.SetLogFileName(UwpDectionHelper.GetUWPLocalAppDataFilePath() + "\\HPCDLOG.LOG");
+                CDXCmnData.GetInstance().LogOut.SetLogFileName(UwpDectionHelper.GetUWPLocalAppDataFilePath() + "\\" + LOG_FILENAME);
                 return;
             }
             if (File.Exists(CONFIG_FILENAME))
@@ -79,11 +79,11 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                     string path = Environment.ExpandEnvironmentVariables("%programdata%") + @"\HP\ExternalApps\Diagnostics\Logs";
                     if (Directory.Exists(path))
                     {
-                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables(path + @"\HPCDLOG.LOG"));
+                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables(path + @"\" + LOG_FILENAME));
                     }
                     else if (Directory.CreateDirectory(path).Exists)
                     {
-                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables(path + @"\HPCDLOG.LOG"));
+                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables(path + @"\" + LOG_FILENAME));
                     }
                     else
                     {
@@ -530,7 +530,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
             {
                 List<ISolution> solutions = new List<ISolution>() { };
                 Dictionary<TaskResponse, List<ISolution>> responses = new Dictionary<TaskResponse, List<ISolution>>();
-                Utilities.ReturnCodes.ReturnCode returnCode = GetReturnCodeFromXML(1.ToString());
+                Utilities.ReturnCodes.ReturnCode returnCode = GetReturnCodeFromXML(((int)DiagnosticResultCode.FusionNotRunning).ToString());
                 TaskResponse taskResponse = new TaskResponse(diagnostic.Name, diagnostic.Description, returnCode.ErrorDescription, SessionStartTime, DateTime.UtcNow, Guid.Empty, string.Empty, 5, returnCode.CodeAsInt, SolutionType.Undefined);
                 responses.Add(taskResponse, solutions);
                 result = new BaseDiagnosticResult(responses, new DeviceItem());

@@ -246,7 +246,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                 List<string> FamilyIDResult = new List<string>();
                 Task.Run(async () =>
                 {
-                    FamilyIDResult = await SMBiosHelper.ReadString(1, 26);
+                    FamilyIDResult = await SMBiosHelper.ReadString(1, Constants.FAMILY_NAME_INDEX);
                 })
                 .GetAwaiter()
                 .GetResult();
@@ -274,7 +274,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                 List<string> BIOSVendorNameResult = new List<string>();
                 Task.Run(async () =>
                 {
-                    BIOSVendorNameResult = await SMBiosHelper.ReadString(0, 4);
+                    BIOSVendorNameResult = await SMBiosHelper.ReadString(0, Constants.BIOS_VENDOR_INDEX);
                 })
                 .GetAwaiter()
                 .GetResult();

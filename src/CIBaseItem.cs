@@ -98,10 +98,10 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
             {
                 switch (currentTask.CoreData.DiagnosticInfo.DiagnosticActivationRequirement)
                 {
-                    case "DuplicationAllowed":
+                    case TempConsts.AR_DUPLICATION_ALLOWED:
                         b = true;
                         break;
-                    case "DuplicationNotAllowedOnSameDevice":
+                    case TempConsts.AR_DUPLICATION_NOT_ALLOWED_ON_SAME_DEVICE:
                         if (requestedTask.CoreData.DeviceInfo?.DUID != currentTask.CoreData.DeviceInfo?.DUID)
                         {
                             b = true;

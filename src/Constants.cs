@@ -2,7 +2,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
 {
     public static class RtnCdCDXBLCmn
     {
-        public static int Code => (int) 2000000;
+        public static int Code => 2000000;
     }
 
     public class TempConsts

@@ -24,7 +24,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics
 
         public virtual int DiagnosticId { get; } = -1;
 
-        public virtual  Version MinimumFusionVersion { get; set; } = new Version("1.53.3332.0");
+        public virtual  Version MinimumFusionVersion { get; set; } = new Version(FusionReleaseConstants.MINIMUM_CDX_FUSION_VERSION);
 
         public abstract string Name { get; }
 
