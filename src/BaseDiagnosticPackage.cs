@@ -304,7 +304,6 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         private IDeviceList PopulateDeviceList(IDiagnostic diagnostic)
         {
             CDXCmnData.GetInstance().LogOut.Dbg3(0, "Entering PopulateDeviceList()", 0);
-            IDeviceList devList = new DeviceList();
             bool fusionTooOld = FusionVersion.Minor <= 54;
             bool skipFusionVersionCheck = CDXCmnData.GetInstance().SkipFusionVersionCheck || isDebug;
             if (DevList == null)
@@ -313,7 +312,6 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                 if (IsADiagnosticWithoutADevice(diagnostic) || (fusionTooOld && !skipFusionVersionCheck))
                 {
                     DevList.Add(new DeviceItem());
-                    devList.Add(new DeviceItem());
                 }
                 else
                 {
@@ -324,14 +322,12 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                     {
                         IDeviceItem device = listDevices.FirstOrDefault();
                         DevList.Add((IListDevice)device);
-                        devList.Add((IListDevice)device);
                     }
                     else
                     {
                         foreach (IDeviceItem device in listDevices)
                         {
                             DevList.Add((IListDevice)device);
-                            devList.Add((IListDevice)device);
                         }
                     }
                 }
@@ -455,8 +451,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
 
             foreach (CoreData core in inList)
             {
-                List<CoreData> temp = RunDiagnostic(core);
-                returnList.AddRange(temp);
+                returnList.AddRange(RunDiagnostic(core));
             }
             return returnList;
         }
@@ -507,9 +502,9 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         {
             CDXCmnData.GetInstance().LogOut.Dbg3(0, "Entering GetCoreDataListFromDiagnosticResultList", 0);
             var list = new List<CoreData>();
-            foreach (BaseDiagnosticResult letsgo in results)
+            foreach (BaseDiagnosticResult result in results)
             {
-                CoreData core = GetCoreDataFromDiagnosticResult(letsgo);
+                CoreData core = GetCoreDataFromDiagnosticResult(result);
                 list.Add(core);
             }
             return list;

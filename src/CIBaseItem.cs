@@ -84,27 +84,27 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         }
         public virtual bool IsTaskAllowedByComponent(CDXDataContract requestedTask, CDXDataContract currentTask)
         {
-            bool b = false;
+            bool allowed = false;
 
             if (requestedTask.CoreData.Status != "Start")
             {
-                b = true;
+                allowed = true;
             }
             else if (requestedTask.CoreData.TaskName != currentTask.CoreData.TaskName)
             {
-                b = true;
+                allowed = true;
             }
             else
             {
                 switch (currentTask.CoreData.DiagnosticInfo.DiagnosticActivationRequirement)
                 {
                     case TempConsts.AR_DUPLICATION_ALLOWED:
-                        b = true;
+                        allowed = true;
                         break;
                     case TempConsts.AR_DUPLICATION_NOT_ALLOWED_ON_SAME_DEVICE:
                         if (requestedTask.CoreData.DeviceInfo?.DUID != currentTask.CoreData.DeviceInfo?.DUID)
                         {
-                            b = true;
+                            allowed = true;
                         }
                         break;
                     default:
@@ -113,7 +113,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
 
             }
 
-            return b;
+            return allowed;
         }
         protected int currentSubTaskIndex = -1;
         protected virtual CDXDataContract GetNextSubTask()

@@ -1,5 +1,3 @@
-using TempConsts = Ixvevo.Bridge.Client.BusinessLogic.CommonBL.TempConsts;
-
 namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
 {
     class Enums

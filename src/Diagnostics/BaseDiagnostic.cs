@@ -119,14 +119,14 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics
             {
                 Dictionary<TaskResponse, List<ISolution>> taskResponses = new Dictionary<TaskResponse, List<ISolution>>();
                 List<ISolution> solutions = new List<ISolution>();
-                GenericTest(out TaskResponse temp, out ISolution solution);
+                GenericTest(out TaskResponse taskResponse, out ISolution solution);
 
                 if (solution != null)
                 {
                     solutions.Add(solution);
                 }
 
-                taskResponses.Add(temp, solutions);
+                taskResponses.Add(taskResponse, solutions);
                 return new BaseDiagnosticResult(taskResponses, device);
             });
         }

@@ -106,7 +106,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
                 // Get last 6 digits of return code..
                 if (localCode.Length > 6)
                 {
-                    localCode = localCode.ToString().Substring(localCode.ToString().Length - 6);
+                    localCode = localCode.Substring(localCode.Length - 6);
                 }
 
                 if (int.Parse(localCode) < 0)

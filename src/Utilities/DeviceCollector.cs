@@ -29,9 +29,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
 
             foreach (var module in diagnosticModules)
             {
-                IList<IDeviceItem> temp = new List<IDeviceItem>();
-                temp = GetSystemDevices(module).Result;
-                result.AddRange(temp);
+                result.AddRange(GetSystemDevices(module).Result);
             }
 
             return new List<IDeviceItem>(result);
@@ -151,7 +149,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
 
         public static IDeviceItem CollectSystemDevicesProperties(IDeviceItem devItem)
         {
-            var result1 = new CDXDataContract();
+            var propertiesResponse = new CDXDataContract();
             string jsonInputData = "";
             string result = "";
             CDXDataContract devicesPropertiesTask = new CDXDataContract();
@@ -170,31 +168,31 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
                 jsonInputData = devicesPropertiesTask.Serialize();
                 Task.Run(async () => { result = await ConnectorHelper.CDXConnection(jsonInputData); }).GetAwaiter().GetResult();
 
-                result1.Deserialize(result);
-                CDXCmnData.GetInstance().LogOut.Dbg3(0, "---- Returned Properties Data ---->:" + result1.Serialize());
+                propertiesResponse.Deserialize(result);
+                CDXCmnData.GetInstance().LogOut.Dbg3(0, "---- Returned Properties Data ---->:" + propertiesResponse.Serialize());
 
                 //Replace the DeviceProperties in the decive json with the new data we got
-                int size = result1.CoreData.DeviceInfo.DevProperties.Properties.Count;
+                int size = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties.Count;
 
                 for (int i = 0; i < size; i++)
                 {
                     PropertyItem item = new PropertyItem();
-                    item.Name = result1.CoreData.DeviceInfo.DevProperties.Properties[i].Name;
-                    item.Type = result1.CoreData.DeviceInfo.DevProperties.Properties[i].Type;
-                    item.IsArray = result1.CoreData.DeviceInfo.DevProperties.Properties[i].IsArray;
+                    item.Name = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].Name;
+                    item.Type = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].Type;
+                    item.IsArray = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].IsArray;
                     if (item.IsArray)
                     {
-                        int j = result1.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray.Count;
+                        int j = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray.Count;
                         string[] array = new string[j];
                         for (int x = 0; x < j; x++)
                         {
-                            array[x] = result1.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray[x];
+                            array[x] = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray[x];
                         }
                         item.ValueArray = array;
                     }
                     else
                     {
-                        item.Value = result1.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray[0];
+                        item.Value = propertiesResponse.CoreData.DeviceInfo.DevProperties.Properties[i].ValueArray[0];
                     }
                     if(!temp.DeviceProperties.Contains(item))
                         temp.DeviceProperties.Add(item);

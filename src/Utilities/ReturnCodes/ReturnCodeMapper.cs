@@ -80,7 +80,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
         {
             var retValue = new ReturnCode("-1", "", "", "", "", "");
 
-            var CDXReturnCode = m_internalComponentList.GetReturnForCode(internalcode);
+            var internalReturnCode = m_internalComponentList.GetReturnForCode(internalcode);
 
             if (m_internalExternalMap == null)
             {
@@ -93,7 +93,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
                 {
                     retValue = m_genericList.GetReturnForCode(m_internalExternalMap[internalcode]);
                 }
-                retValue.Code = BuildBusinessLogicCode(retValue.Code, (ReturnCodeSeverity)Convert.ToInt16(CDXReturnCode.Severity));
+                retValue.Code = BuildBusinessLogicCode(retValue.Code, (ReturnCodeSeverity)Convert.ToInt16(internalReturnCode.Severity));
             }
 
             if (retValue == null || retValue.Code.Length == 0 || retValue.Code == "-1")
@@ -121,8 +121,8 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
             }
             else if (Regex.IsMatch(m_internalCode, @"000002"))
             {
-                retValue = (m_genericList.GetReturnForCode("000005"));
-                retValue.Code = (BuildBusinessLogicCode(retValue.Code, ReturnCodeSeverity.Warning));
+                retValue = m_genericList.GetReturnForCode("000005");
+                retValue.Code = BuildBusinessLogicCode(retValue.Code, ReturnCodeSeverity.Warning);
                 return retValue;
             }
 
