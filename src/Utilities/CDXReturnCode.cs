@@ -23,7 +23,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
             get
             {
                 int hold = -1;
-                if (Code != string.Empty)
+                if (!string.IsNullOrEmpty(Code))
                 {
                     try
                     {

@@ -25,6 +25,19 @@ namespace CommonBL.Tests
             Assert.Equal("Fusion version {0} is older than the minimum version {1}.", parser.GetReturnForCode("000006").ErrorDescription);
             Assert.Equal("The Fusion service is not running.", parser.GetReturnForCode("1").ErrorDescription);
             Assert.Equal("-1", parser.GetReturnForCode("999999").Code);
+            Assert.Equal(-1, parser.GetReturnForCode(null).CodeAsInt);
+        }
+
+        [Fact]
+        public void GetReturnForCode_OfAMalformedFile_GivesTheXmlNotFoundCode()
+        {
+            string malformed = Path.Combine(Machine.Folder, "Malformed_Return_Codes.xml");
+            File.WriteAllText(malformed, "<Return_Codes><ReturnCodes>");
+
+            ReturnCode returnCode = new ReturnCodeParser(malformed).GetReturnForCode("000006");
+
+            Assert.Equal("000006", returnCode.Code);
+            Assert.Equal("XML not found", returnCode.ErrorDescription);
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
       {
         int retVal = -1;
 
-        if (Code != string.Empty)
+        if (!string.IsNullOrEmpty(Code))
         {
           try
           {

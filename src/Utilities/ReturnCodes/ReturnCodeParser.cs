@@ -128,10 +128,10 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities.ReturnCodes
         {
             var returnCode = new ReturnCode(errorCode, string.Empty, "XML not found", "Cannot load xml with codes", "Fix file path", "");
 
-            if (ReturnCodesList.Count == 0)
-                LoadXmls();
             try
             {
+                if (ReturnCodesList.Count == 0)
+                    LoadXmls();
                 if (ReturnCodesList.Count > 0 && errorCode != null)
                 {
                     returnCode = ReturnCodesList.FirstOrDefault((codes => string.Compare(codes.Code, errorCode) == 0));
