@@ -280,7 +280,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
                    FusionVersion = new Version(0,0,0,0);
                 }
                 FusionVersionChecker fusionVersionChecker = new FusionVersionChecker(FusionVersion, diagnostic.MinimumFusionVersion);
-                if (!isDebug && !fusionVersionChecker.isSupported())
+                if (!isDebug && fusionPrereqsMet && !fusionVersionChecker.isSupported())
                 {
                     List<ISolution> solutions = new List<ISolution>() { };
                     Utilities.ReturnCodes.ReturnCode returnCode = GetReturnCodeFromXML(ConvertDiagnosticResultCodetoString(DiagnosticResultCode.FusionTooOld));
@@ -376,7 +376,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL
         /// Runs each diagnostic of the list in turn.
         /// </summary>
         /// <param name="diagnostics">IList of IDiagnostic passed in from user application.</param>
-        public async void RunDiagnostics(IList<IDiagnostic> diagnostics)
+        public async Task RunDiagnostics(IList<IDiagnostic> diagnostics)
         {
             CDXCmnData.GetInstance().LogOut.Dbg3(0, "Entering RunDiagnostics(IList<IDiagnostic>)", 0);
 

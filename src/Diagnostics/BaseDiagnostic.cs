@@ -49,7 +49,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics
 
                 if (doc.SelectSingleNode("config/LogPath") != null)
                 {
-                    string logPath = doc.SelectSingleNode("config/LogPath").InnerText;
+                    string logPath = Environment.ExpandEnvironmentVariables(doc.SelectSingleNode("config/LogPath").InnerText);
                     if (Directory.Exists(logPath))
                     {
                         CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables($@"{logPath}\VendorCDLOG.LOG"));

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -69,22 +70,63 @@ namespace CommonBL.Tests
         }
 
         [Fact]
-        public void RunDiagnostic_WithoutTheSkip_GivesOneFusionTooOldResult()
+        public void RunDiagnostic_WithoutTheSkip_GivesOneFusionNotRunningOrFusionTooOldResult()
         {
             CDXCmnData.GetInstance().SkipFusionVersionCheck = false;
+            string fusion = Path.Combine(Machine.Folder, "HpFusion");
+            File.Copy("/bin/sleep", fusion, true);
+            Process running = null;
             try
             {
-                var results = new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic());
+                var response = Assert.Single(new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic())).DiagnosticResponse;
+                Assert.Equal(1, response.ResultCode);
+                Assert.Equal("The Fusion service is not running.", response.ErrorDescription);
 
-                var response = Assert.Single(results).DiagnosticResponse;
+                running = Process.Start(fusion, "60");
+                response = Assert.Single(new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic())).DiagnosticResponse;
                 Assert.Equal(708000006, response.ResultCode);
                 Assert.Equal("Fusion version 0.0.0.0 is older than the minimum version 1.53.3332.0.", response.ErrorDescription);
                 Assert.False(File.Exists(events));
             }
             finally
             {
+                running?.Kill();
                 CDXCmnData.GetInstance().SkipFusionVersionCheck = true;
             }
+        }
+
+        [Fact]
+        public void BaseDiagnostic_CreatesTheConfiguredLogFolderWithItsVariablesExpanded()
+        {
+            string logFile = CDXCmnData.GetInstance().GetLogFileName();
+            Environment.SetEnvironmentVariable("CDX_TEST_LOGS", Path.Combine(Machine.Folder, "logs"));
+            File.WriteAllText("config.xml", "<config><LogPath>%CDX_TEST_LOGS%</LogPath></config>");
+            try
+            {
+                new CameraConnectivityTestDiagnostic();
+
+                Assert.True(Directory.Exists(Path.Combine(Machine.Folder, "logs")));
+            }
+            finally
+            {
+                File.Delete("config.xml");
+                CDXCmnData.GetInstance().SetLogFileName(logFile);
+            }
+        }
+
+        private class FailingDiagnostic : CameraConnectivityTestDiagnostic, IDiagnostic
+        {
+            Task<BaseDiagnosticResult> IDiagnostic.RunDiagnosticAsync() => throw new InvalidOperationException("The diagnostic failed.");
+        }
+
+        [Fact]
+        public async Task RunDiagnostics_OfDiagnostics_CanBeAwaitedAndPassesOnTheirFailure()
+        {
+            var package = new BaseDiagnosticPackage();
+
+            await package.RunDiagnostics(new List<IDiagnostic> { new CameraConnectivityTestDiagnostic() });
+            var failure = await Assert.ThrowsAsync<InvalidOperationException>(() => package.RunDiagnostics(new List<IDiagnostic> { new FailingDiagnostic() }));
+            Assert.Equal("The diagnostic failed.", failure.Message);
         }
 
         [Fact]
