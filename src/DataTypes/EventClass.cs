@@ -358,7 +358,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.DataTypes
             payload.AppendLine("ServiceCode = " + _serviceCode);
             if (EventID == 135)
             {
-                payload.AppendLine("VendorCode = " + _vendor);
+                payload.AppendLine("VendorCode = " + _vendorCode);
                 payload.AppendLine("ReturnCode = " + _returnCode);
             }
             return payload.ToString();

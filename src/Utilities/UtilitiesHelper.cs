@@ -91,7 +91,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         public static async Task<DateTime> GetBornOnDateAsync()
         {
             List<string> hold = await SMBiosHelper.ReadString(0, 8);
-            return hold.Count != 0 ? DateTime.ParseExact(hold[0], "MM/dd/yyyy", CultureInfo.InvariantCulture) : DateTime.MinValue;
+            return hold.Count != 0 ? DateTime.ParseExact(hold[0], new[] { "MM/dd/yyyy", "MM/dd/yy" }, CultureInfo.InvariantCulture, DateTimeStyles.None) : DateTime.MinValue;
         }
     }
 }

@@ -110,7 +110,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
       sDateStruct.Month = pWSD.Month;
       sDateStruct.Year = pWSD.Year;
 
-      if (sDateStruct.Year <= 2064 && sDateStruct.Year >= 2000)
+      if (sDateStruct.Year < 2064 && sDateStruct.Year >= 2000)
       {
         Year = (ushort)(sDateStruct.Year - 2000); // subtract the year of 2000
 

@@ -73,6 +73,26 @@ namespace CommonBL.Tests
         }
 
         [Fact]
+        public async Task GenerateSoftwareFailIds_ReadsABornOnDateWithATwoDigitYear()
+        {
+            string table = Path.Combine(Machine.Folder, "smbios-two-digit-year.json");
+            File.WriteAllText(table, @"{ ""0"": { ""8"": [ ""03/15/24"" ] }, ""1"": { ""7"": [ ""5CD4321XYZ"" ] } }");
+            string machineTable = Environment.GetEnvironmentVariable("SMBIOS_TABLE");
+            Environment.SetEnvironmentVariable("SMBIOS_TABLE", table);
+            try
+            {
+                List<string> failIds = new FailIdHelper("").GenerateSoftwareFailIds(Result(0x2A));
+
+                var decoded = JsonConvert.DeserializeObject<DecodedInformation>(await new FailIdHelper("").DecodeSoftwareFailIdAsync(Assert.Single(failIds)));
+                Assert.Equal(new DateTime(2024, 3, 15), decoded.WarrantyStartDate);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SMBIOS_TABLE", machineTable);
+            }
+        }
+
+        [Fact]
         public void WarrantyId_DecodesBackToItsParts()
         {
             string warrantyId = WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2024, 3, 15, 2026, 12, 10, 13));
@@ -85,6 +105,8 @@ namespace CommonBL.Tests
             Assert.Equal((2024, 3, 15), (decoded.WSDYear, decoded.WSDMonth, decoded.WSDDay));
             Assert.Equal((2026, 12, 10), (decoded.TDYear, decoded.TDMonth, decoded.TDDay));
             Assert.Equal(13, decoded.Ver);
+            decoded = WarrantyIDHelper.DecodeWarrantyID(WarrantyIDHelper.EncodeWarrantyID(new WarrantyIDDecodedInformation("5CD4321XYZ", 0x123, 2064, 3, 15, 2026, 12, 10, 13)));
+            Assert.Equal((0, 0, 0), (decoded.WSDYear, decoded.WSDMonth, decoded.WSDDay));
         }
 
         [Fact]
@@ -140,6 +162,7 @@ namespace CommonBL.Tests
             Assert.Contains("Family = 103C_5336AN", payload135);
             Assert.Contains("SessionID = " + CDXCmnData.GetInstance().SessionID, payload135);
             Assert.Contains("ReturnCode = 208000000", payload135);
+            Assert.Contains("VendorCode = " + Environment.NewLine, payload135);
             Assert.DoesNotContain("StopTime = ", payload135.Replace("UniversalStopTime", ""));
         }
 
