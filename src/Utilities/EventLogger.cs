@@ -15,7 +15,7 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         UInt16 wType,
         UInt16 wCategory,
         UInt32 dwEventID,
-        UInt16 lpUserSid,
+        IntPtr lpUserSid,
         UInt16 wNumString,
         UInt32 dwDataSize,
         string[] lpString,
@@ -26,6 +26,10 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         private static extern IntPtr RegisterEventSourceW(
            string UNCServerName,
            string SourceName);
+
+        // Releases the handle of the event reporter
+        [DllImport("advapi32.dll", SetLastError = true)]
+        private static extern bool DeregisterEventSource(IntPtr hEventLog);
 
     #endregion
 
@@ -49,16 +53,19 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Utilities
         /// </summary>
         public static bool SendEventWithoutFusion(string message = "")
         {
-            return ReportEventW(
-                RegisterEventSourceW(string.Empty, "HPDiagnostics"),  //Event Log Handle
+            IntPtr eventSource = RegisterEventSourceW(string.Empty, "HPDiagnostics");
+            bool reported = ReportEventW(
+                eventSource,                            //Event Log Handle
                 0,                                      //Event Type
                 4,                                      //Event Category 
                 134,                                    //Event ID
-                0,                                      //no user security identifier
+                IntPtr.Zero,                            //no user security identifier
                 1,                                      //number of strings to be merged
                 0,                                      //length of data to be logged in binary format
                 new[] { message },                      //strings to be logged
                 string.Empty);                          //pointer to data that needs to be logged
+            DeregisterEventSource(eventSource);
+            return reported;
         }
 
 
