@@ -52,11 +52,11 @@ namespace Ixvevo.Bridge.Client.BusinessLogic.CommonBL.Diagnostics
                     string logPath = Environment.ExpandEnvironmentVariables(doc.SelectSingleNode("config/LogPath").InnerText);
                     if (Directory.Exists(logPath))
                     {
-                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables($@"{logPath}\VendorCDLOG.LOG"));
+                        CDXCmnData.GetInstance().LogOut.SetLogFileName($@"{logPath}\VendorCDLOG.LOG");
                     }
                     else if (Directory.CreateDirectory(logPath).Exists)
                     {
-                        CDXCmnData.GetInstance().LogOut.SetLogFileName(Environment.ExpandEnvironmentVariables($@"{logPath}\VendorCDLOG.LOG"));
+                        CDXCmnData.GetInstance().LogOut.SetLogFileName($@"{logPath}\VendorCDLOG.LOG");
                     }
                     else
                     {

@@ -76,14 +76,15 @@ namespace CommonBL.Tests
             string fusion = Path.Combine(Machine.Folder, "HpFusion");
             File.Copy("/bin/sleep", fusion, true);
             Process running = null;
+            TaskResponse Run() => Assert.Single(new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic())).DiagnosticResponse;
             try
             {
-                var response = Assert.Single(new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic())).DiagnosticResponse;
+                var response = Run();
                 Assert.Equal(1, response.ResultCode);
                 Assert.Equal("The Fusion service is not running.", response.ErrorDescription);
 
                 running = Process.Start(fusion, "60");
-                response = Assert.Single(new BaseDiagnosticPackage { Module = DiagnosticModule.Camera }.RunDiagnostic(new CameraConnectivityTestDiagnostic())).DiagnosticResponse;
+                response = Run();
                 Assert.Equal(708000006, response.ResultCode);
                 Assert.Equal("Fusion version 0.0.0.0 is older than the minimum version 1.53.3332.0.", response.ErrorDescription);
                 Assert.False(File.Exists(events));
